@@ -21,10 +21,11 @@ namespace Utils.Tests
         public void ThreadStartRunsActionOnBackgroundThread()
         {
             Thread ran = null;
-            Thread t = CommUtils.ThreadStart(() => ran = Thread.CurrentThread);
-            Assert.True(t.IsBackground);
+            bool background = false;
+            Thread t = CommUtils.ThreadStart(() => { ran = Thread.CurrentThread; background = ran.IsBackground; });
             Assert.True(t.Join(5000));
             Assert.Same(t, ran);
+            Assert.True(background);
         }
 
         [Fact]
