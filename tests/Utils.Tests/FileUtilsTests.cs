@@ -32,6 +32,19 @@ namespace Utils.Tests
         }
 
         [Fact]
+        public void CopyFolderCopiesTreeIntoTarget()
+        {
+            string src = Path.Combine(dir, "src"), dst = Path.Combine(dir, "dst");
+            Directory.CreateDirectory(Path.Combine(src, "sub"));
+            File.WriteAllText(Path.Combine(src, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(src, "sub", "b.txt"), "b");
+            Assert.Equal("success", FileUtils.CopyFolder(src, dst));
+            Assert.Equal("a", File.ReadAllText(Path.Combine(dst, "a.txt")));
+            Assert.Equal("b", File.ReadAllText(Path.Combine(dst, "sub", "b.txt")));
+            Assert.Contains("missing", FileUtils.CopyFolder(Path.Combine(dir, "missing"), dst));
+        }
+
+        [Fact]
         public void DeleteFolderRemovesTreeWithReadOnlyFiles()
         {
             string sub = Path.Combine(dir, "sub");

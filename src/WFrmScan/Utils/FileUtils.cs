@@ -68,7 +68,7 @@ namespace Utils
                 foreach (FileInfo f in file)
                 {
                     //复制文件夹下所有文件到某文件夹下的某文件
-                    f.CopyTo(dPath + "\\" + f.Name, true);   //dPath=要复制到的文件夹位置,+"//"+f.Name,代表在该文件夹下建一个文件名就是要复制的文件名的文件
+                    f.CopyTo(dPath + "//" + f.Name, true);   //dPath=要复制到的文件夹位置,+"//"+f.Name,代表在该文件夹下建一个文件名就是要复制的文件名的文件
                 }
                 DirectoryInfo dfdir = new DirectoryInfo(dPath);
                 //复制完成文件夹下的所有文件后，复制该文件夹下的文件夹
