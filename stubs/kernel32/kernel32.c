@@ -123,12 +123,12 @@ unsigned int GetPrivateProfileString(const char *section, const char *key, const
 unsigned int GetPrivateProfileSection(const char *section, char *buffer, unsigned int size, const char *file)
 {
     char *text = load(file);
-    const char *stop, *p = text ? find_section(text, section, &stop) : NULL, *s, *e;
+    const char *stop, *p = text ? find_section(text, section, &stop) : NULL, *s, *e, *next;
     size_t n = 0;
-    for (; p && p < stop; p = line(p, &e))
+    for (; p && p < stop; p = next)
     {
+        next = line(p, &e);
         s = p;
-        line(p, &e);
         trim(&s, &e);
         if (!memchr(s, '=', e - s))
             continue;
@@ -151,19 +151,19 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
 {
     char *text = load(file);
     const char *all = text ? text : "", *stop, *body = find_section(all, section, &stop), *vs, *ve, *e;
-    const char *from = all + strlen(all), *to, *p, *at = body ? find_key(body, stop, key, &vs, &ve) : NULL;
+    const char *from = all + strlen(all), *to, *p, *next, *at = body ? find_key(body, stop, key, &vs, &ve) : NULL;
     FILE *f;
     if (at)
         line(at, &to);
     else if (body)
     {
-        for (from = body, p = body; p < stop; p = line(p, &e))
+        for (from = p = body; p < stop; p = next)
         {
+            next = line(p, &e);
             vs = p;
-            line(p, &e);
             trim(&vs, &e);
             if (vs < e)
-                from = line(p, &e);
+                from = next;
         }
     }
     if (!at)
