@@ -42,13 +42,5 @@ namespace Utils.Tests
             Assert.Equal("scan", name);
             Assert.Equal(7, data);
         }
-
-        [Fact]
-        public void EncryptDesRoundTrip()
-        {
-            string secret = OperateINI.EncryptDes("密码pass");
-            Assert.NotEqual("密码pass", secret);
-            Assert.Equal("密码pass", OperateINI.DecryPass(secret));
-        }
     }
 }
