@@ -40,10 +40,10 @@ namespace Utils.Tests
         }
 
         [Fact]
-        public void MissingFileReadsEmpty()
+        public void MissingFileReadsDefault()
         {
             Assert.False(OperateINI.ExistINIFile(file));
-            Assert.Equal("", OperateINI.ReadString("Server", "Address", "def", false, file));
+            Assert.Equal("def", OperateINI.ReadString("Server", "Address", "def", false, file));
             Assert.Empty(OperateINI.ReadIniAllKeys("Server", file));
         }
 

@@ -118,19 +118,20 @@ namespace Utils
             {
                 try
                 {
-                    Bitmap isr = new Bitmap(new MemoryStream(FileUtils.FileToStreamSynchronization(FilePath)));
-
-                    Bitmap logobi = (Bitmap)isr.Clone();
-                    isr.Dispose();
-                   
-                    using (MemoryStream ms = new MemoryStream())
+                    using (Bitmap isr = new Bitmap(new MemoryStream(FileUtils.FileToStreamSynchronization(FilePath))))
+                    using (Bitmap logobi = (Bitmap)isr.Clone())
                     {
-                        logobi.Save(ms, ImageFormat.Jpeg);
+                        isr.Dispose();
+                   
+                        using (MemoryStream ms = new MemoryStream())
+                        {
+                            logobi.Save(ms, ImageFormat.Jpeg);
 
-                        ms.Flush();
-                        Byte[] imageDataBytes = ms.ToArray();
+                            ms.Flush();
+                            Byte[] imageDataBytes = ms.ToArray();
 
-                        return imageDataBytes;
+                            return imageDataBytes;
+                        }
                     }
                 }
                 catch (Exception)

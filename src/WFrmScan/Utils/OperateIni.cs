@@ -36,7 +36,7 @@ namespace Utils
         public static string ReadString(string section, string key, string def, bool isDecry, string filePath = "")
         {
             if (filePath == "") { filePath = defaultConfigPath; }
-            StringBuilder temp = new StringBuilder(1024);
+            StringBuilder temp = new StringBuilder(def, 1024);
             try
             {
                 if (ExistINIFile(filePath))
