@@ -65,13 +65,13 @@ namespace Utils
                 }
 
                 filepath = Path.GetFileNameWithoutExtension(filename);
-                string tap = Path.Combine(examid, batchid);
-                string _iamgpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScanImages", tap);
-                if (!Directory.Exists(_iamgpath))
+                string batchPath = Path.Combine(examid, batchid);
+                string imagePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScanImages", batchPath);
+                if (!Directory.Exists(imagePath))
                 {
-                    Directory.CreateDirectory(_iamgpath);
+                    Directory.CreateDirectory(imagePath);
                 }
-                filepath = Path.Combine(_iamgpath, filename);
+                filepath = Path.Combine(imagePath, filename);
             }
 
             return filepath;
@@ -99,8 +99,8 @@ namespace Utils
             string str = "";
             if (ImageDatabytes != null)
             {
-                var sha512 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-                var hash = sha512.ComputeHash(ImageDatabytes);
+                var md5 = new MD5CryptoServiceProvider();
+                var hash = md5.ComputeHash(ImageDatabytes);
                 str = string.Join("", hash.Select(t => string.Format("{0:X2}", t)).ToArray());
             }
             
@@ -118,14 +118,14 @@ namespace Utils
             {
                 try
                 {
-                    using (Bitmap isr = new Bitmap(new MemoryStream(FileUtils.FileToStreamSynchronization(FilePath))))
-                    using (Bitmap logobi = (Bitmap)isr.Clone())
+                    using (Bitmap source = new Bitmap(new MemoryStream(FileUtils.FileToStreamSynchronization(FilePath))))
+                    using (Bitmap image = (Bitmap)source.Clone())
                     {
-                        isr.Dispose();
+                        source.Dispose();
                    
                         using (MemoryStream ms = new MemoryStream())
                         {
-                            logobi.Save(ms, ImageFormat.Jpeg);
+                            image.Save(ms, ImageFormat.Jpeg);
 
                             ms.Flush();
                             Byte[] imageDataBytes = ms.ToArray();
