@@ -43,7 +43,7 @@ namespace Utils
         {
             long i = 1;
             foreach (byte b in guid.ToByteArray())
-                i *= ((int)b + 1);
+                i *= b + 1;
 
             return string.Format("{0:x}", i - DateTime.Now.Ticks);
         }
@@ -128,9 +128,7 @@ namespace Utils
                             image.Save(ms, ImageFormat.Jpeg);
 
                             ms.Flush();
-                            Byte[] imageDataBytes = ms.ToArray();
-
-                            return imageDataBytes;
+                            return ms.ToArray();
                         }
                     }
                 }

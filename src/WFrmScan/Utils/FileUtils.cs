@@ -70,7 +70,6 @@ namespace Utils
                     //复制文件夹下所有文件到某文件夹下的某文件
                     f.CopyTo(dPath + "//" + f.Name, true);   //dPath=要复制到的文件夹位置,+"//"+f.Name,代表在该文件夹下建一个文件名就是要复制的文件名的文件
                 }
-                DirectoryInfo dfdir = new DirectoryInfo(dPath);
                 //复制完成文件夹下的所有文件后，复制该文件夹下的文件夹
                 DirectoryInfo[] dfile = fdir.GetDirectories();
                 foreach (DirectoryInfo df in dfile)
@@ -147,12 +146,10 @@ namespace Utils
         public static Bitmap FileToBitmapSynchronization(string fielFullPath)
         {
             Mutex m = new Mutex(false, "{CB959862-29A9-415E-8B51-C430A453ECAB}");
-            Bitmap bmp = null;
             try
             {
                 m.WaitOne();
-                bmp = new Bitmap(fielFullPath);
-                return bmp;
+                return new Bitmap(fielFullPath);
             }
             catch (Exception)
             {

@@ -115,9 +115,7 @@ namespace Utils
         /// <returns></returns>
         public static string DecryPass(string v_value)
         {
-            string newvalue = Encryption32.DecryptDes(v_value);
-
-            return newvalue;
+            return Encryption32.DecryptDes(v_value);
         }
 
         /// <summary>
@@ -127,9 +125,7 @@ namespace Utils
         /// <returns></returns>
         public static string EncryptDes(string v_value)
         {
-            string result = Encryption32.EncryptDes(v_value);
-
-            return result;
+            return Encryption32.EncryptDes(v_value);
         }
         #endregion
     }

@@ -36,10 +36,7 @@ namespace Utils.Common
         /// <returns></returns>
         public static T JsonDeserialize<T>(string jsonstring)
         {
-            string jsonStr = jsonstring;
-
-            T jsonjObject = JsonConvert.DeserializeObject<T>(jsonStr);
-            return jsonjObject;
+            return JsonConvert.DeserializeObject<T>(jsonstring);
         }
     }
 }
