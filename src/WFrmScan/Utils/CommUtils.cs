@@ -79,8 +79,8 @@ namespace Utils
 
         private static string GetMD5HashFromFile(string fileName)
         {
-            FileStream file = new FileStream(fileName, System.IO.FileMode.Open);
-            System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+            FileStream file = new FileStream(fileName, FileMode.Open);
+            MD5 md5 = new MD5CryptoServiceProvider();
             byte[] retVal = md5.ComputeHash(file);
             file.Close();
 
@@ -151,7 +151,7 @@ namespace Utils
             {
                 code_type = "us-ascii";
             }
-            byte[] bytes = System.Convert.FromBase64String(code);
+            byte[] bytes = Convert.FromBase64String(code);
             try
             {
                 return Encoding.GetEncoding(code_type).GetString(bytes);

@@ -21,7 +21,7 @@ namespace Utils
         private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);//允许将新数据添加到Win.ini文件中的指定节。
 
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
-        private static extern int GetPrivateProfileString(string lpAppName, string lpKeyName, string lpDefault, System.Text.StringBuilder lpReturnedString, int nSize, string lpFileName);//检索指定的Win.ini文件部分中的套索定义。 
+        private static extern int GetPrivateProfileString(string lpAppName, string lpKeyName, string lpDefault, StringBuilder lpReturnedString, int nSize, string lpFileName);//检索指定的Win.ini文件部分中的套索定义。 
 
         [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
         private static extern uint GetPrivateProfileSection(string lpAppName, IntPtr lpReturnedString, uint nSize, string lpFileName);//检索指定的Win.ini文件部分中的套索定义。 
